@@ -523,7 +523,7 @@ namespace sil2editor {
                 "48"});
             this.fontSize.Name = "fontSize";
             this.fontSize.Size = new Size(75, 25);
-            this.fontSize.Click += new EventHandler(this.fontSize_Click);
+            this.fontSize.ComboBox.Click += new EventHandler(this.fontSize_Click);
             // 
             // toolStripLabel3
             // 
@@ -544,7 +544,7 @@ namespace sil2editor {
                 "黒色"});
             this.fontColor.Name = "fontColor";
             this.fontColor.Size = new Size(75, 25);
-            this.fontColor.Click += new EventHandler(this.fontColor_Click_1);
+            this.fontColor.ComboBox.Click += new EventHandler(this.fontColor_Click_1);
             // 
             // label2
             // 
@@ -750,7 +750,7 @@ namespace sil2editor {
                     String[] array = Directory.GetFiles(templateDir, "*.txt");
                     for (int i = 0; i < array.Length; i++) {
                         ToolStripMenuItem m = new ToolStripMenuItem(
-                        array[i].Substring(array[i].LastIndexOf("\\") + 1));
+                        Path.GetFileName(array[i]));
                         m.Click += new EventHandler(addTemplate);
                         templateItem.DropDownItems.Add(m);
                     }
@@ -843,7 +843,7 @@ namespace sil2editor {
             // ここで取得した文字列は処理するファイル名の一覧文字列
             //ここではその内最初で一つだけを対象とすることにする
             string[] str;
-            str = (string[])e.Data.GetData("FileNameW");
+            str = (string[])e.Data.GetData(DataFormats.FileDrop);
 
             // Only the first dropped file is opened.
             OpenFile(str[0]);
