@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
-using sil2editor;
 using sil2editor.control;
 using Xunit;
 
