@@ -75,11 +75,11 @@ namespace sil2editor.Tests {
 				.Invoke(control, new object[] { e });
 		}
 
-		public static string WriteScript(string text) {
+		public static string WriteScript() {
 			string dir = Path.Combine(Path.GetTempPath(), "sil2editor-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			string path = Path.Combine(dir, "script.txt");
-			File.WriteAllText(path, text, Sjis);
+			File.WriteAllText(path, Script, Sjis);
 			return path;
 		}
 	}

@@ -36,7 +36,7 @@ namespace sil2editor.Tests {
 		[Fact]
 		public void OpenFillsTheEditorAndSaveWritesShiftJisWithABackup() {
 			FormDriver d = new FormDriver();
-			string path = FormDriver.WriteScript(FormDriver.Script);
+			string path = FormDriver.WriteScript();
 			d.Form.OpenFile(path);
 			Assert.Equal(FormDriver.Script, d.Editor.Text);
 			Assert.Equal("sil2editor - " + path, d.Form.Text);
@@ -59,7 +59,7 @@ namespace sil2editor.Tests {
 		[Fact]
 		public void DroppingAFileOnTheEditorOpensIt() {
 			FormDriver d = new FormDriver();
-			string path = FormDriver.WriteScript(FormDriver.Script);
+			string path = FormDriver.WriteScript();
 			DataObject data = new DataObject(DataFormats.FileDrop, new[] { path });
 			FormDriver.Raise(d.Editor, "OnDragDrop",
 				new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
@@ -70,7 +70,7 @@ namespace sil2editor.Tests {
 		[Fact]
 		public void ListsNumberScenesLabelsAndCommentsAndAClickJumpsToTheLine() {
 			FormDriver d = new FormDriver();
-			d.Form.OpenFile(FormDriver.WriteScript(FormDriver.Script));
+			d.Form.OpenFile(FormDriver.WriteScript());
 			// The !mv holding \wx starts no scene; a ## line is a label only.
 			Assert.Equal(new[] { "Scene:0 (0)", "  タイトル", "  タイトル行", "Scene:1 (3)", "  教室: 朝", "  おはよう。" },
 				Items(d, "sceneView"));
