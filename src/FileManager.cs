@@ -43,9 +43,9 @@ namespace sil2editor {
 			BackupFile(text);
 			// Code page 932 is Shift_JIS, the same encoding OpenText uses, so a file survives an
 			// open and save unchanged.
-			StreamWriter sw = new StreamWriter( new FileStream(path, FileMode.Create), System.Text.Encoding.GetEncoding(932));
-			sw.Write(text);
-			sw.Close();
+			using(StreamWriter sw = new StreamWriter( new FileStream(path, FileMode.Create), System.Text.Encoding.GetEncoding(932))) {
+				sw.Write(text);
+			}
 		}
 		
 		public static string OpenText(string path) {
@@ -63,9 +63,9 @@ namespace sil2editor {
 			// saves in the same second overwrite the same backup. The format follows the current
 			// culture.
 			string path = backupDir + @"\" + DateTime.Now.ToString().Replace(":","").Replace("/","") + ".txt";
-			StreamWriter sw = new StreamWriter(new FileStream(path, FileMode.Create), System.Text.Encoding.GetEncoding(932));
-			sw.Write(text);
-			sw.Close();
+			using(StreamWriter sw = new StreamWriter(new FileStream(path, FileMode.Create), System.Text.Encoding.GetEncoding(932))) {
+				sw.Write(text);
+			}
 		}
 	}
 }

@@ -714,14 +714,16 @@ namespace sil2editor {
         }
 
         /// <summary>
-        /// Yes saves. No keeps a backup copy of the text and then closes. Cancel keeps the form
-        /// open. Nothing is asked when the text is unchanged.
+        /// Yes saves, and keeps the form open if the save dialog was cancelled. No keeps a backup
+        /// copy of the text and then closes. Cancel keeps the form open. Nothing is asked when the
+        /// text is unchanged.
         /// </summary>
         void Form1_FormClosing(object sender, FormClosingEventArgs e) {
             if (editor.Changed) {
                 DialogResult r = MessageBox.Show("保存しますか？", "message", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
                 if (r == DialogResult.Yes) {
                     上書き保存SToolStripButton_Click(null, null);
+                    e.Cancel = editor.Changed;
                 } else if (r == DialogResult.No) {
                     FileManager.BackupFile(editor.Text);
                 } else if (r == DialogResult.Cancel) {
@@ -1033,8 +1035,9 @@ namespace sil2editor {
         void 新規作成NToolStripButton_Click(object sender, EventArgs e) {
             try {
                 // Starts a separate editor process instead of clearing this window, so the current
-                // text stays open.
-                System.Diagnostics.Process.Start("sil2editor.exe");
+                // text stays open. It starts from the working folder taken at startup, which a file
+                // dialog may have changed since.
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Path.Combine(Program.CurrentDirectory, "sil2editor.exe")) { WorkingDirectory = Program.CurrentDirectory });
             } catch (Exception) { }
         }
 
@@ -1060,6 +1063,7 @@ namespace sil2editor {
             }
 
             FileManager.SaveText(fileName, editor.Text);
+            editor.Changed = false;
             this.Text = "sil2editor - " + fileName;
             ヘルプLToolStripButton_Click(null, null);
         }
@@ -1073,6 +1077,7 @@ namespace sil2editor {
             // target for later saves.
             fileName = path;
             FileManager.SaveText(fileName, editor.Text);
+            editor.Changed = false;
             this.Text = "sil2editor - " + fileName;
             ヘルプLToolStripButton_Click(null, null);
         }

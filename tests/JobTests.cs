@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using sil2editor.control;
 using Xunit;
 
 namespace sil2editor.Tests {
@@ -81,6 +82,14 @@ namespace sil2editor.Tests {
 			scenes.SelectedIndex = 4;
 			FormDriver.Raise(scenes, "OnClick", EventArgs.Empty);
 			Assert.Equal(FormDriver.Script.IndexOf("!mv教室"), d.Editor.SelectionStart);
+
+			// A list name holding parentheses still jumps by the line number after it.
+			SimpleViewer labels = d.Get<SimpleViewer>("labelView");
+			labels.SetText("Label (sub)");
+			labels.Add(2, "##two", "");
+			labels.SelectedIndex = labels.Items.Count - 1;
+			FormDriver.Raise(labels, "OnClick", EventArgs.Empty);
+			Assert.Equal(FormDriver.Script.IndexOf("!bgm朝"), d.Editor.SelectionStart);
 		}
 
 		[Fact]

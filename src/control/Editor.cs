@@ -287,8 +287,7 @@ namespace sil2editor.control
 		}
 		/// <summary>
 		/// Returns 0 if len is 0 or less, or if the text does not parse. Full-width digits are
-		/// converted first, so "!v5=１２" gives 12. A value too large for int throws
-		/// OverflowException, which is not caught here.
+		/// converted first, so "!v5=１２" gives 12. A value too large for int also gives 0.
 		/// </summary>
 		private int toInteger(string s, int from, int len) {
 			if(len <= 0) {
@@ -302,6 +301,8 @@ namespace sil2editor.control
 				int I = int.Parse(tmp);
 				return I;
 			} catch(FormatException) {
+				return 0;
+			} catch(OverflowException) {
 				return 0;
 			}
 		}

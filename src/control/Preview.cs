@@ -106,13 +106,13 @@ namespace sil2editor.control
             int colorTagCount = 0;
             // Each \c command must be exactly five characters with a digit 0-6 in the fourth
             // place, matching fc0 to fc6. The closing bracket is found by scanning forward from
-            // the command. A bad command prints an error and stops the loop, and the rest stays as
-            // literal text.
+            // the command; with none after it, the command is a bad one. A bad command prints an
+            // error and stops the loop, and the rest stays as literal text.
             while(text.Contains(@"\c")) {
                 int start = text.IndexOf(@"\c");
                 int end = start;
                 string tmp = "";
-                if(text.Contains("]")) {
+                if(text.LastIndexOf("]") >= start) {
                     while(text.ToCharArray()[end++] != ']') ;
                     string command = text.Substring(start, end - start);
                     if(command.Length == 5) {
@@ -146,7 +146,7 @@ namespace sil2editor.control
                 int start = text.ToLower().IndexOf(@"\f");
                 int end = start;
                 string tmp = "";
-                if(text.Contains("]")) {
+                if(text.LastIndexOf("]") >= start) {
                     while(text.ToCharArray()[end++] != ']');
                     string sizeString = text.Substring(start + 3, end - start - 4);
                     // Default used only if parsing is skipped; a non-numeric size breaks out of
@@ -179,9 +179,13 @@ namespace sil2editor.control
                 int start = text.ToLower().IndexOf(@"\r") + 3;
                 int end = start;
                 string tmp = "";
-                if(text.Contains("]")) {
+                if(text.LastIndexOf("]") >= start) {
                     while(text.ToCharArray()[end++] != ']') ;
                     string str = text.Substring(start , end - start - 1);
+                    if(!str.Contains(",")) {
+                        html.Append("<font color=\"red\">Wrong Format</font>\r\n");
+                        break;
+                    }
                     string body = str.Split(',')[0];
                     string ruby = str.Split(',')[1];
                     tmp = "<Ruby><RB>" + body + "<RT>" + ruby + "</ruby>";
@@ -204,10 +208,10 @@ namespace sil2editor.control
             html.Append("</font></table></body></html>");
             
             // 書き出し
-            StreamWriter sw = new StreamWriter( new FileStream(Program.CurrentDirectory + @"\preview.html",FileMode.Create), System.Text.Encoding.GetEncoding(932));
-            sw.Write(html.ToString());
-            sw.Flush();
-            sw.Close();
+            using(StreamWriter sw = new StreamWriter( new FileStream(Program.CurrentDirectory + @"\preview.html",FileMode.Create), System.Text.Encoding.GetEncoding(932))) {
+                sw.Write(html.ToString());
+                sw.Flush();
+            }
         }
     }
 }

@@ -42,10 +42,10 @@ namespace sil2editor.control {
 				return;
 			}
 			// Rounds the index down to the item's header entry, since Add writes three entries per
-			// item. The line number is read from between the parentheses.
+			// item. The line number is read from between the last parentheses, after the list's name.
 			int i = this.SelectedIndex / 3 * 3;
 			string s = this.Items[i].ToString();
-			s = s.Substring(s.IndexOf("(")+1);
+			s = s.Substring(s.LastIndexOf("(")+1);
 			s = s.Substring(0, s.IndexOf(")"));
 			int count = int.Parse(s);
 			// Jumping to the end first makes ScrollToCaret leave the target line near the top
