@@ -877,7 +877,7 @@ namespace sil2editor {
             this.Text = "sil2editor - " + path;
             // The scene, label and comment panels are rebuilt from the new text before Changed is
             // cleared.
-            ヘルプLToolStripButton_Click(null, null);
+            refreshLists(null, null);
 
             editor.Changed = false;
         }
@@ -1065,7 +1065,7 @@ namespace sil2editor {
             FileManager.SaveText(fileName, editor.Text);
             editor.Changed = false;
             this.Text = "sil2editor - " + fileName;
-            ヘルプLToolStripButton_Click(null, null);
+            refreshLists(null, null);
         }
 
         void 名前をつけて保存ToolStripButton_Click(object sender, EventArgs e) {
@@ -1079,7 +1079,7 @@ namespace sil2editor {
             FileManager.SaveText(fileName, editor.Text);
             editor.Changed = false;
             this.Text = "sil2editor - " + fileName;
-            ヘルプLToolStripButton_Click(null, null);
+            refreshLists(null, null);
         }
 
         /// <summary>
@@ -1136,7 +1136,7 @@ namespace sil2editor {
             }
         }
 
-        void ヘルプLToolStripButton_Click(object sender, EventArgs e) {
+        void refreshLists(object sender, EventArgs e) {
             S2Scenes s = editor.GetScenes();
 
             commentView.Clear();
