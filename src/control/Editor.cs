@@ -203,7 +203,7 @@ namespace sil2editor.control
 		
 		/// <summary>
 		/// A scene begins at an !mv and is entered at the first message line after it. The recorded
-		/// line is moved back by casenoHasSentence to point at the !mv itself.
+		/// line is moved back by linesSinceMv to point at the !mv itself.
 		/// </summary>
 		public S2Scenes GetScenes() {
 			System.Collections.Generic.List<string> scenes = new System.Collections.Generic.List<string>();
@@ -219,16 +219,16 @@ namespace sil2editor.control
 			int count = 0;
 			string mv = "";
 			string bgm = "";
-			int casenoHasSentence = 0;
-			bool flag = false;
+			int linesSinceMv = 0;
+			bool sceneStarted = false;
 			int sceneCount = 1;
 			int labelCount = 1;
             int commentCount = 1;
             string s;
 			while((s=str.ReadLine())!=null) {
 				count++;
-				if(flag) {
-					casenoHasSentence++;
+				if(sceneStarted) {
+					linesSinceMv++;
 				}
 				// Check "##" before "#", or labels would be listed as comments.
 				if(s.StartsWith("##") || s.StartsWith("＃＃")) {
@@ -261,15 +261,15 @@ namespace sil2editor.control
 						}
 						mv = s.Substring(3);
 					}
-					flag = true;
+					sceneStarted = true;
 				}
 				else {
-					if(!isEndOfSelif(s) && flag) {
-						scenes.Add("Scene:" + sceneCount++ + " (" + (count-casenoHasSentence) + ")");
+					if(!isEndOfSelif(s) && sceneStarted) {
+						scenes.Add("Scene:" + sceneCount++ + " (" + (count-linesSinceMv) + ")");
 						scenes.Add("  " + mv + ": " + bgm);
 						scenes.Add("  " + s);
-						flag = false;
-						casenoHasSentence = 0;
+						sceneStarted = false;
+						linesSinceMv = 0;
 					}
 				}
 			}
