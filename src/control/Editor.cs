@@ -297,9 +297,7 @@ namespace sil2editor.control
 				for(int i=0 ; i<10 ; i++) {
 					s = s.Replace((char)('０'+i), (char)('0'+i));
 				}
-				string tmp = s.Substring(from, len);
-				int I = int.Parse(tmp);
-				return I;
+				return int.Parse(s.Substring(from, len));
 			} catch(FormatException) {
 				return 0;
 			} catch(OverflowException) {
