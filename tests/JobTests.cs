@@ -6,7 +6,7 @@ using sil2editor.control;
 using Xunit;
 
 namespace sil2editor.Tests {
-	/// <summary>One test for each job in JOBS.md that runs without a modal dialog or a new process.</summary>
+	/// <summary>One test for each job of the editor that runs without a modal dialog or a new process.</summary>
 	public class JobTests {
 		static string[] Items(FormDriver d, string list) {
 			return d.Get<ListBox>(list).Items.Cast<object>().Select(o => o.ToString()).ToArray();
